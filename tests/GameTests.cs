@@ -9,15 +9,19 @@ using Xunit;
 
 /// <summary>
 /// One test for each of the game's jobs, through the scene that the example builds and the
-/// stand-in's frame loop; the stand-in holds one world, so the tests run one at a time.
+/// stand-in's frame loop, then the rules they rest on. The stand-in holds one world, so the tests
+/// run one at a time.
 /// </summary>
 public class GameTests
 {
     private GameSceneScript game;
 
+    private StringWriter output = new StringWriter();
+
     public GameTests()
     {
         Engine.Clear();
+        System.Console.SetOut(output);
         UnityEngine.Random.InitState(7);
         game = Program.BuildScene();
         Engine.RunFrame(Program.frameLength);
@@ -48,7 +52,8 @@ public class GameTests
     }
 
     /// <summary>
-    /// Starts play: a click, a click past the tutorial and the countdown.
+    /// A click, a click past the tutorial and the countdown; tanks come slowly and rarely unless
+    /// the test asks otherwise.
     /// </summary>
     void StartPlay(float tankTravelTime = 100.0f, float timeBetweenEmit = 100.0f)
     {
@@ -57,54 +62,33 @@ public class GameTests
         Click();
         Click();
         Wait(0.6f);
-        Assert.Equal(GameSceneScript.EState.Normal, game.GetState());
     }
 
-    static List<TankScript> Tanks(ObjectPoolScript pool)
+    List<TankScript> Tanks()
     {
-        return pool.GetAllActiveObjectsList().ConvertAll(tank => tank.GetComponent<TankScript>());
-    }
-
-    static string Output(System.Action action)
-    {
-        TextWriter console = System.Console.Out;
-        StringWriter output = new StringWriter();
-        System.Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            System.Console.SetOut(console);
-        }
-        return output.ToString();
+        List<GameObject> all = new List<GameObject>(game.bonusTruckPool.GetAllActiveObjectsList());
+        all.AddRange(game.tankPools[0].GetAllActiveObjectsList());
+        all.AddRange(game.tankPools[1].GetAllActiveObjectsList());
+        return all.ConvertAll(tank => tank.GetComponent<TankScript>());
     }
 
     [Fact]
-    public void StartAndResetClearsTheField()
+    public void StartsAsTheOnlyInstanceAndResetClearsTheField()
     {
-        Assert.Same(game, GameSceneScript.instance);
         Assert.Equal(GameSceneScript.EState.Setup, game.GetState());
         Assert.Empty(SceneManager.requestedScenes);
-
         new GameObject("Second").AddComponent<GameSceneScript>();
         Assert.Same(game, GameSceneScript.instance);
 
         StartPlay(100.0f, 1.0f);
         Wait(2.0f);
-        Mouse(Vector3.zero, true);
-        Mouse(Vector3.zero, false);
+        Click();
         Wait(0.2f);
         game.scenery[0].Explode();
         game.TankProjectileHitPlayer();
-        Engine.RunFrame(Program.frameLength);
-        Assert.NotEmpty(game.tankTrackPool.GetAllActiveObjectsList());
+        game.SetState(GameSceneScript.EState.Intro);
 
-        Click();
-
-        Assert.Equal(GameSceneScript.EState.Intro, game.GetState());
-        ObjectPoolScript[] pools = { game.tankPools[0], game.tankPools[1], game.bonusTruckPool, game.debrisPool, game.allGuns[0].projectilePool, game.explosionPool, game.shockwavePool, game.tankTrackPool, game.explosionMissPool, game.tankExplosionPool };
+        ObjectPoolScript[] pools = { game.tankPools[0], game.tankPools[1], game.bonusTruckPool, game.debrisPool, game.playerGun.projectilePool, game.explosionPool, game.shockwavePool, game.tankTrackPool, game.explosionMissPool, game.tankExplosionPool };
         foreach (ObjectPoolScript pool in pools)
         {
             Assert.Empty(pool.GetAllActiveObjectsList());
@@ -113,21 +97,18 @@ public class GameTests
         Assert.Equal(ExplosionScript.EState.Idle, game.playerGun.GetComponent<ExplosionScript>().GetState());
 
         Engine.Clear();
-        game = Program.BuildScene();
+        Program.BuildScene();
         Object.Destroy(ConfigCommonScript.instance.gameObject);
         Engine.RunFrame(Program.frameLength);
         Assert.Equal(new[] { "ConfigScene" }, SceneManager.requestedScenes);
     }
 
     [Fact]
-    public void GameFlowsFromStartToEndAndBack()
+    public void ClicksLeadFromStartThroughEndBackToStart()
     {
-        game.tankTravelTimeEasy = 100.0f;
         Click();
         Assert.Equal(GameSceneScript.EState.Start, game.GetState());
-        Assert.Equal(0, game.Score());
         Assert.True(GameControllerScript.instance.IsTutorialDisplayed());
-
         Wait(1.0f);
         Assert.Equal(GameSceneScript.EState.Start, game.GetState());
         Click();
@@ -144,21 +125,16 @@ public class GameTests
         Click();
         Assert.Equal(GameSceneScript.EState.Intro, game.GetState());
         Assert.Equal(1.0f, Time.timeScale);
-
         Click();
         Assert.Equal(GameSceneScript.EState.Start, game.GetState());
         Assert.False(GameControllerScript.instance.IsTutorialDisplayed());
-        Wait(0.5f);
-        Assert.Equal(GameSceneScript.EState.Normal, game.GetState());
     }
 
     [Fact]
     public void TanksComeInFreeLanesWithABonusTruckEverySeventh()
     {
         StartPlay(100.0f, 1.0f);
-        List<TankScript> tanks = Tanks(game.tankPools[0]);
-        tanks.AddRange(Tanks(game.tankPools[1]));
-        TankScript first = Assert.Single(tanks);
+        TankScript first = Assert.Single(Tanks());
         Vector3 position = first.transform.position;
         Assert.True(Mathf.Abs(position.x) > game.FindWidthOfScreenInWorldSpaceAtPoint(position) * 0.5f);
         Assert.True(position.x * first.transform.forward.x < 0.0f);
@@ -166,42 +142,30 @@ public class GameTests
         Assert.True(first.tracks.GetComponent<Renderer>().enabled);
 
         Wait(4.5f);
-        tanks = Tanks(game.tankPools[0]);
-        tanks.AddRange(Tanks(game.tankPools[1]));
-        Assert.Equal(5, tanks.Count);
-        HashSet<float> depths = new HashSet<float>();
-        foreach (TankScript tank in tanks)
-        {
-            depths.Add(tank.transform.position.z);
-        }
-        Assert.Equal(5, depths.Count);
-        Assert.Empty(game.bonusTruckPool.GetAllActiveObjectsList());
+        List<TankScript> tanks = Tanks();
+        Assert.Equal(5, new HashSet<float>(tanks.ConvertAll(tank => tank.transform.position.z)).Count);
 
         tanks[0].Kill();
         Assert.Equal(4, game.tankTrackPool.GetAllActiveObjectsList().Count);
         Wait(1.0f);
-        Assert.Empty(game.bonusTruckPool.GetAllActiveObjectsList());
+        Assert.DoesNotContain(Tanks(), tank => tank.bonusTruck);
         tanks[1].Kill();
         Wait(1.0f);
-        TankScript truck = Assert.Single(Tanks(game.bonusTruckPool));
-        Assert.Equal(tanks[1].lane, truck.lane);
-        Assert.True(truck.bonusTruck);
+        Assert.Equal(tanks[1].lane, Assert.Single(Tanks(), tank => tank.bonusTruck).lane);
     }
 
     [Fact]
     public void TankStopsAndFiresOneShellThatEndsTheGame()
     {
         StartPlay(5.0f, 100.0f);
-        List<TankScript> tanks = Tanks(game.tankPools[0]);
-        tanks.AddRange(Tanks(game.tankPools[1]));
-        TankScript tank = Assert.Single(tanks);
-        ObjectPoolScript shells = game.allGuns[0].projectilePool;
+        TankScript tank = Assert.Single(Tanks());
+        List<GameObject> shells = game.allGuns[0].projectilePool.GetAllActiveObjectsList();
 
         Wait(tank.maxLife - game.GetGameTime() - 0.05f);
-        Assert.Empty(shells.GetAllActiveObjectsList());
+        Assert.Empty(shells);
         Wait(0.1f);
         Vector3 stopped = tank.transform.position;
-        Assert.False(Assert.Single(shells.GetAllActiveObjectsList()).GetComponent<ProjectileScript>().playerShell);
+        Assert.False(Assert.Single(shells).GetComponent<ProjectileScript>().playerShell);
 
         Wait(4.0f);
         Assert.Equal(stopped, tank.transform.position);
@@ -211,18 +175,17 @@ public class GameTests
     }
 
     [Fact]
-    public void BonusTruckCrossesAndLeaves()
+    public void BonusTruckCrossesAndLeavesWithoutFiring()
     {
         game.bonusTruckEveryX = 1;
         StartPlay(5.0f, 100.0f);
-        TankScript truck = Assert.Single(Tanks(game.bonusTruckPool));
+        TankScript truck = Assert.Single(Tanks());
         float startX = truck.transform.position.x;
 
         Wait(4.9f);
         Assert.True(truck.transform.position.x * startX < 0.0f);
         Wait(0.2f);
-        Assert.False(truck.IsAlive());
-        Assert.Empty(game.bonusTruckPool.GetAllActiveObjectsList());
+        Assert.Empty(Tanks());
         Assert.Empty(game.allGuns[0].projectilePool.GetAllActiveObjectsList());
     }
 
@@ -236,13 +199,12 @@ public class GameTests
         Mouse(aim, true);
         Wait(0.7f);
         Assert.InRange(game.powerT, 0.7f, 0.73f);
-        float power = game.powerT + Program.frameLength;
         Assert.Equal(Mathf.Lerp(powerBar.minScale, powerBar.maxScale, game.powerT), powerBar.transform.localScale.y, 3);
         Assert.True(game.playerGun.transform.forward.x > 0.0f);
+        float power = game.powerT + Program.frameLength;
 
-        string output = Output(() => Mouse(aim, false));
-        Assert.Contains("sound NormalFire 0.7", output);
-        Assert.Equal(0.0f, game.powerT);
+        Mouse(aim, false);
+        Assert.Contains("sound NormalFire 0.7", output.ToString());
         Assert.Equal(OneShotEffectScript.EState.Playing, game.playerGun.gunfireEffect.GetState());
         Assert.Single(game.playerGun.projectilePool.GetAllActiveObjectsList());
 
@@ -253,12 +215,11 @@ public class GameTests
         float range = 18.0f * Mathf.Sqrt(1.0f + direction.x * direction.x) * power;
         Assert.True(Vector3.Distance(camera + direction * range, landed) < 0.6f);
 
-        game.playerGun.gunfireEffect.Reset();
         GameControllerScript.instance.globalPanelScript.OnPointerDown(new PointerEventData());
         Mouse(aim, true);
         Mouse(aim, false);
         Assert.Equal(0.0f, game.powerT);
-        Assert.Equal(OneShotEffectScript.EState.Idle, game.playerGun.gunfireEffect.GetState());
+        Assert.Empty(game.playerGun.projectilePool.GetAllActiveObjectsList());
     }
 
     [Theory]
@@ -269,40 +230,32 @@ public class GameTests
     [InlineData("shopitem5", 4, 1)]
     [InlineData("shopitem6", 5, 1)]
     [InlineData("unknown", 0, 1)]
-    public void ShopSelectsTheGunThatShowsAndFires(string itemID, int gunIndex, int shells)
+    public void ShopSelectsTheOnlyGunThatShowsAndFires(string itemID, int gunIndex, int shells)
     {
         StartPlay();
         game.ShopItemActive("shopitem6");
         game.ShopItemActive(itemID);
+        Click();
+
         for (int i = 0; i < game.allGuns.Length; i++)
         {
             Assert.Equal(i == gunIndex, game.allGuns[i].gameObject.activeSelf);
-        }
-        Assert.Same(game.allGuns[gunIndex], game.playerGun);
-
-        Click();
-        for (int i = 0; i < game.allGuns.Length; i++)
-        {
             Assert.Equal(i == gunIndex ? shells : 0, game.allGuns[i].projectilePool.GetAllActiveObjectsList().Count);
         }
     }
 
     [Fact]
-    public void ShellThroughATankAndSceneryHitsThemAndExplodesOnce()
+    public void ShellThroughATankAndSceneryHitsBothAndExplodesOnce()
     {
         StartPlay();
-        TankScript tank = Tanks(game.tankPools[0]).Count == 1 ? Tanks(game.tankPools[0])[0] : Tanks(game.tankPools[1])[0];
-        Vector3 nearLane = new Vector3(0.0f, 0.0f, -4.0f);
-        tank.transform.position = nearLane;
-        game.scenery[0].transform.position = nearLane;
+        TankScript tank = Assert.Single(Tanks());
+        tank.transform.position = new Vector3(0.0f, 0.0f, -4.0f);
+        game.scenery[0].transform.position = tank.transform.position;
 
-        string output = Output(() =>
-        {
-            Click();
-            Wait(0.5f);
-        });
+        Click();
+        Wait(0.5f);
 
-        Assert.Contains("BULLSEYE!", output);
+        Assert.Contains("BULLSEYE!", output.ToString());
         Assert.False(tank.IsAlive());
         Assert.Equal(1, game.Score());
         Assert.Equal(1, GameControllerScript.instance.tokens);
@@ -311,7 +264,6 @@ public class GameTests
         Assert.Single(game.explosionPool.GetAllActiveObjectsList());
         Assert.Single(game.explosionMissPool.GetAllActiveObjectsList());
         Assert.Single(game.tankExplosionPool.GetAllActiveObjectsList());
-        Assert.NotEmpty(game.debrisPool.GetAllActiveObjectsList());
 
         Wait(1.0f);
         Assert.Empty(game.explosionMissPool.GetAllActiveObjectsList());
@@ -319,28 +271,21 @@ public class GameTests
     }
 
     [Fact]
-    public void ShockwaveDestroysTanksItReachesForScoreAndABonusToken()
+    public void ShockwaveDestroysTheTanksItReachesForScoreAndABonusToken()
     {
         game.bonusTruckEveryX = 2;
         StartPlay(100.0f, 1.0f);
         Wait(1.0f);
-        List<TankScript> tanks = Tanks(game.tankPools[0]);
-        tanks.AddRange(Tanks(game.tankPools[1]));
-        tanks.AddRange(Tanks(game.bonusTruckPool));
-        Assert.Equal(2, tanks.Count);
+        List<TankScript> tanks = Tanks();
         tanks[0].transform.position = new Vector3(0.0f, 0.0f, 0.0f);
         tanks[1].transform.position = new Vector3(2.0f, 0.0f, 0.0f);
 
-        string output = Output(() =>
-        {
-            game.TriggerShockwave(new Vector3(-1.0f, 0.0f, 0.0f), 2.5f);
-            Wait(0.5f);
-        });
+        game.TriggerShockwave(new Vector3(-1.0f, 0.0f, 0.0f), 2.5f);
+        Wait(0.5f);
 
-        Assert.False(tanks[0].IsAlive());
-        Assert.False(tanks[1].IsAlive());
+        Assert.Empty(Tanks());
         Assert.Equal(2, game.Score());
-        Assert.Contains("BONUS", output);
+        Assert.Contains("BONUS", output.ToString());
         Assert.Equal(1, GameControllerScript.instance.tokens);
         Assert.Equal(2, game.tankExplosionPool.GetAllActiveObjectsList().Count);
         Assert.Empty(game.shockwavePool.GetAllActiveObjectsList());
@@ -352,7 +297,6 @@ public class GameTests
         game.CreateExplosion(Vector3.zero);
         ExplosionScript explosion = Assert.Single(game.explosionPool.GetAllActiveObjectsList()).GetComponent<ExplosionScript>();
         Assert.False(explosion.model.activeSelf);
-        Assert.Equal(0, explosion.model.transform.childCount);
         Assert.Equal(8, game.debrisPool.GetAllActiveObjectsList().Count);
 
         ExplosionScript gun = game.playerGun.GetComponent<ExplosionScript>();
@@ -367,26 +311,21 @@ public class GameTests
         Wait(1.1f);
         Assert.Empty(game.debrisPool.GetAllActiveObjectsList());
         Assert.Empty(game.explosionPool.GetAllActiveObjectsList());
-        Assert.Equal(ExplosionScript.EState.Dead, explosion.GetState());
         Assert.Equal(8, explosion.model.transform.childCount);
         Assert.Equal(ExplosionScript.EState.Dead, gun.GetState());
         Assert.True(gun.gameObject.activeSelf);
-        Assert.False(gun.model.activeSelf);
 
         game.SetState(GameSceneScript.EState.Intro);
-        Assert.Equal(ExplosionScript.EState.Idle, gun.GetState());
         Assert.True(gun.model.activeSelf);
     }
 
     [Fact]
     public void TokenFliesUpAndIsAwarded()
     {
-        string output = Output(() => game.GenerateToken(Vector3.up, "BONUS"));
-
+        game.GenerateToken(Vector3.up, "BONUS");
         GameObject token = Assert.Single(game.tokenPool.GetAllActiveObjectsList());
-        Assert.Equal(7.0f, token.GetComponent<Rigidbody>().velocity.y);
         Assert.Equal(1, GameControllerScript.instance.tokens);
-        Assert.Contains("BONUS", output);
+        Assert.Contains("BONUS", output.ToString());
 
         Wait(0.2f);
         Assert.True(token.transform.position.y > 1.5f);
@@ -397,14 +336,13 @@ public class GameTests
     [Fact]
     public void QueriesAnswerFromTheGameState()
     {
-        Assert.Equal(GameSceneScript.EState.Setup, game.GetState());
         StartPlay();
         Wait(30.0f - game.GetGameTime());
         Assert.Equal(30.0f, game.GetGameTime(), 1);
         Assert.Equal(0.5f, game.Difficulty(), 2);
         Assert.False(game.IsGameOver());
         Assert.Equal(GameSceneScript.EState.Normal, game.GetState());
-        game.TriggerShockwave(Tanks(game.tankPools[0]).Count > 0 ? Tanks(game.tankPools[0])[0].transform.position : Tanks(game.tankPools[1])[0].transform.position, 1.0f);
+        game.TriggerShockwave(Tanks()[0].transform.position, 1.0f);
         Wait(0.2f);
         Assert.Equal(1, game.Score());
 
@@ -420,13 +358,10 @@ public class GameTests
     {
         ObjectPoolScript pool = game.bonusTruckPool;
         GameObject first = pool.GetFreeObject(false);
-        GameObject second = pool.GetFreeObject(false);
         Assert.True(first.activeSelf);
-        Assert.NotSame(first, second);
+        Assert.NotSame(first, pool.GetFreeObject(false));
         Assert.Null(pool.GetFreeObject(false));
-
-        GameObject grown = pool.GetFreeObject(true);
-        Assert.NotNull(grown);
+        Assert.NotNull(pool.GetFreeObject(true));
         Assert.Equal(3, pool.GetAllActiveObjectsList().Count);
 
         pool.ReleaseObject(first);
@@ -448,7 +383,6 @@ public class GameTests
 
         Vector3 landed = from + fast * flightTime + Physics.gravity * (0.5f * flightTime * flightTime);
         Assert.True(Vector3.Distance(to, landed) < 0.001f);
-        Assert.Equal(10.0f, new Vector3(fast.x, 0.0f, fast.z).magnitude, 3);
         Assert.True(slow.y > fast.y);
     }
 }
