@@ -21,21 +21,26 @@ public static class Program
             string[] words = line.Split(' ', System.StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
 
-            if (words[0] == "wait" && words.Length == 2)
+            float[] numbers = new float[words.Length];
+            bool numeric = words.Length > 1;
+            for (int i = 1; i < words.Length; i++)
             {
-                int frames = (int)System.Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / frameLength);
-                for (int i = 0; i < frames; i++)
+                numeric &= float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i]);
+            }
+
+            if (words.Length == 2 && words[0] == "wait" && numeric)
+            {
+                for (int i = 0; i < System.Math.Round(numbers[1] / frameLength); i++)
                 {
                     Engine.RunFrame(frameLength);
                 }
             }
-            else if ((words[0] == "down" || words[0] == "up") && words.Length == 3)
+            else if (words.Length == 3 && (words[0] == "down" || words[0] == "up") && numeric)
             {
-                Vector3 mouse = new Vector3(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture), 0.0f);
-                Input.SetMouse(mouse, words[0] == "down");
+                Input.SetMouse(new Vector3(numbers[1], numbers[2], 0.0f), words[0] == "down");
                 Engine.RunFrame(frameLength);
             }
-            else if (words[0] == "shop" && words.Length == 2)
+            else if (words.Length == 2 && words[0] == "shop")
             {
                 game.ShopItemActive(words[1]);
             }
