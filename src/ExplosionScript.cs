@@ -134,9 +134,9 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
              UnityEngine.Random.Range(-this.debrisVariance.z,
                this.debrisVariance.z)));
         // The force is applied a fifth of a unit behind the centre, against the direction of
-        // travel, which makes the piece tumble.
+        // travel.
         UnityEngine.Vector3 position =
-          -vector3.normalized /
+          ((UnityEngine.Component) component1).transform.position - vector3.normalized /
           5f;
         ((UnityEngine.Component) component1).GetComponent<UnityEngine.Rigidbody>()
         .AddForceAtPosition(vector3,

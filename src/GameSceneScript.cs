@@ -379,7 +379,7 @@ public class GameSceneScript : MonoBehaviour
             newDebris.transform.position = position;
 
             Vector3 velocity = Vector3.up * 7.0f;
-            Vector3 position2 = Vector3.zero;
+            Vector3 position2 = position;
             newDebris.GetComponent<Rigidbody>().AddForceAtPosition(velocity, position2, ForceMode.Impulse);
             newDebris.SetPool(tokenPool);
         }

@@ -294,10 +294,11 @@ public class GameTests
     [Fact]
     public void ExplosionThrowsItsCubesAndWaitsForEveryPiece()
     {
-        game.CreateExplosion(Vector3.zero);
+        game.CreateExplosion(new Vector3(20.0f, 0.0f, 30.0f));
         ExplosionScript explosion = Assert.Single(game.explosionPool.GetAllActiveObjectsList()).GetComponent<ExplosionScript>();
         Assert.False(explosion.model.activeSelf);
         Assert.Equal(8, game.debrisPool.GetAllActiveObjectsList().Count);
+        Assert.All(game.debrisPool.GetAllActiveObjectsList(), piece => Assert.True(piece.GetComponent<Rigidbody>().angularVelocity.magnitude < 0.01f));
 
         ExplosionScript gun = game.playerGun.GetComponent<ExplosionScript>();
         gun.maxDebris = 3;
@@ -322,8 +323,9 @@ public class GameTests
     [Fact]
     public void TokenFliesUpAndIsAwarded()
     {
-        game.GenerateToken(Vector3.up, "BONUS");
+        game.GenerateToken(new Vector3(5.0f, 1.0f, 20.0f), "BONUS");
         GameObject token = Assert.Single(game.tokenPool.GetAllActiveObjectsList());
+        Assert.Equal(Vector3.zero, token.GetComponent<Rigidbody>().angularVelocity);
         Assert.Equal(1, GameControllerScript.instance.tokens);
         Assert.Contains("BONUS", output.ToString());
 

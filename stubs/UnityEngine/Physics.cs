@@ -84,8 +84,12 @@ public class Rigidbody : Component
     public bool useGravity { get; set; } = true;
     public bool isKinematic { get; set; }
 
-    // Changes the velocity only: no torque.
-    public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) => velocity += force / mass;
+    // Impulse only; the spin takes a unit inertia about the transform's position.
+    public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode)
+    {
+        velocity += force / mass;
+        angularVelocity += Vector3.Cross(position - transform.position, force) / mass;
+    }
 }
 
 public class Collider : Component
