@@ -24,11 +24,11 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
     cubes = this.GetComponentsInChildren<UnityEngine.MeshRenderer>(true);
     // Only renderers with no children of their own become debris; a renderer that has children is
     // removed here and never thrown.
-    cubeList = new System.Collections.Generic.List<UnityEngine.MeshRenderer>((System.Collections.Generic.IEnumerable<UnityEngine.MeshRenderer>)this.cubes);
+    cubeList = new System.Collections.Generic.List<UnityEngine.MeshRenderer>(this.cubes);
     // Iterates backwards so that removing an entry does not skip the next one.
     for (int index = this.cubeList.Count - 1; index >= 0; --index) {
       UnityEngine.MeshRenderer cube = this.cubeList[index];
-      if (((UnityEngine.Component)cube).transform.childCount > 0)
+      if (cube.transform.childCount > 0)
         this.cubeList.Remove(cube);
     }
   }
@@ -56,9 +56,9 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
       // With no pool set (for example the player gun's own explosion) the object stays as it is
       // instead of being released.
       case ExplosionScript.EState.Dead:
-        if (!((UnityEngine.Object) this.myPool != (UnityEngine.Object) null))
+        if (this.myPool == null)
           break;
-        this.myPool.ReleaseObject(((UnityEngine.Component) this).gameObject);
+        this.myPool.ReleaseObject(this.gameObject);
         break;
     }
     this.state = newState;
@@ -88,7 +88,7 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
   }
 
   public void Kill() {
-    this.myPool.ReleaseObject(((UnityEngine.Component) this).gameObject);
+    this.myPool.ReleaseObject(this.gameObject);
   }
 
   public ExplosionScript.EState GetState()
@@ -102,7 +102,7 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
   /// above zero.
   /// </summary>
   private void CreateExplosion() {
-    MathsExtentionScript.Shuffle<UnityEngine.MeshRenderer>(this.cubeList);
+    MathsExtentionScript.Shuffle(this.cubeList);
     UnityEngine.Quaternion quaternion = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.forward, UnityEngine.Vector3.up);
     for (int index1 = 0;
          index1 < UnityEngine.Mathf.Min(this.maxDebris, this.cubeList.Count);
@@ -110,16 +110,15 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
       UnityEngine.MeshRenderer mesh = this.cubeList[index1];
       UnityEngine.GameObject freeObject =
         GameSceneScript.instance.debrisPool.GetFreeObject(false);
-      if ((UnityEngine.Object) freeObject != (UnityEngine.Object) null) {
+      if (freeObject != null) {
         DebrisScript component1 = freeObject.GetComponent<DebrisScript>();
         component1.Reset();
-        ((UnityEngine.Component) component1).transform.position = ((UnityEngine.Component) mesh).transform.position;
-        ((UnityEngine.Component) component1).transform.rotation = ((UnityEngine.Component) mesh).transform.rotation;
-        ((UnityEngine.Component)
-        component1).transform.localScale = ((UnityEngine.Component) ((UnityEngine.Component) mesh).transform.parent).transform.lossyScale;
+        component1.transform.position = mesh.transform.position;
+        component1.transform.rotation = mesh.transform.rotation;
+        component1.transform.localScale = mesh.transform.parent.lossyScale;
         // The callback must be registered before debrisNumber is raised so that every increment is
         // matched by one DebrisFinished call.
-        component1.SetChild(((UnityEngine.Component) mesh).gameObject, ((UnityEngine.Component) ((UnityEngine.Component) mesh).transform.parent).gameObject, new DebrisScript.DebrisFinishedCallback(this.DebrisFinished));
+        component1.SetChild(mesh.gameObject, mesh.transform.parent.gameObject, this.DebrisFinished);
         this.debrisNumber++;
         // With the defaults the upward speed is 15 ± 5 and the sideways speed is up to ±4 on x and
         // z, all applied as one impulse.
@@ -136,9 +135,9 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
         // The force is applied a fifth of a unit behind the centre, against the direction of
         // travel.
         UnityEngine.Vector3 position =
-          ((UnityEngine.Component) component1).transform.position - vector3.normalized /
+          component1.transform.position - vector3.normalized /
           5f;
-        ((UnityEngine.Component) component1).GetComponent<UnityEngine.Rigidbody>()
+        component1.GetComponent<UnityEngine.Rigidbody>()
         .AddForceAtPosition(vector3,
           position, UnityEngine.ForceMode.Impulse);
         component1.SetPool(GameSceneScript.instance.debrisPool);

@@ -23,7 +23,6 @@ public class PowerBarScript : UnityEngine.MonoBehaviour {
     this.transform.localScale = new UnityEngine.Vector3(this.initialScale.x,
       UnityEngine.Mathf.Lerp(this.minScale, this.maxScale, this.powerT),
       this.initialScale.z);
-    ((UnityEngine.Renderer) this.barRenderer).enabled = (double)
-      this.powerT != 0.0;
+    this.barRenderer.enabled = this.powerT != 0.0f;
   }
 }
