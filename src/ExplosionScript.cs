@@ -104,25 +104,25 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
   private void CreateExplosion() {
     MathsExtentionScript.Shuffle(this.cubeList);
     UnityEngine.Quaternion quaternion = UnityEngine.Quaternion.LookRotation(UnityEngine.Vector3.forward, UnityEngine.Vector3.up);
-    for (int index1 = 0;
-         index1 < UnityEngine.Mathf.Min(this.maxDebris, this.cubeList.Count);
-         ++index1) {
-      UnityEngine.MeshRenderer mesh = this.cubeList[index1];
+    for (int index = 0;
+         index < UnityEngine.Mathf.Min(this.maxDebris, this.cubeList.Count);
+         ++index) {
+      UnityEngine.MeshRenderer mesh = this.cubeList[index];
       UnityEngine.GameObject freeObject =
         GameSceneScript.instance.debrisPool.GetFreeObject(false);
       if (freeObject != null) {
-        DebrisScript component1 = freeObject.GetComponent<DebrisScript>();
-        component1.Reset();
-        component1.transform.position = mesh.transform.position;
-        component1.transform.rotation = mesh.transform.rotation;
-        component1.transform.localScale = mesh.transform.parent.lossyScale;
+        DebrisScript debris = freeObject.GetComponent<DebrisScript>();
+        debris.Reset();
+        debris.transform.position = mesh.transform.position;
+        debris.transform.rotation = mesh.transform.rotation;
+        debris.transform.localScale = mesh.transform.parent.lossyScale;
         // The callback must be registered before debrisNumber is raised so that every increment is
         // matched by one DebrisFinished call.
-        component1.SetChild(mesh.gameObject, mesh.transform.parent.gameObject, this.DebrisFinished);
+        debris.SetChild(mesh.gameObject, mesh.transform.parent.gameObject, this.DebrisFinished);
         this.debrisNumber++;
         // With the defaults the upward speed is 15 ± 5 and the sideways speed is up to ±4 on x and
         // z, all applied as one impulse.
-        UnityEngine.Vector3 vector3 =
+        UnityEngine.Vector3 impulse =
           quaternion *
           (this.debrisVelocity +
            new UnityEngine.Vector3(
@@ -135,12 +135,12 @@ public class ExplosionScript : UnityEngine.MonoBehaviour {
         // The force is applied a fifth of a unit behind the centre, against the direction of
         // travel.
         UnityEngine.Vector3 position =
-          component1.transform.position - vector3.normalized /
+          debris.transform.position - impulse.normalized /
           5f;
-        component1.GetComponent<UnityEngine.Rigidbody>()
-        .AddForceAtPosition(vector3,
+        debris.GetComponent<UnityEngine.Rigidbody>()
+        .AddForceAtPosition(impulse,
           position, UnityEngine.ForceMode.Impulse);
-        component1.SetPool(GameSceneScript.instance.debrisPool);
+        debris.SetPool(GameSceneScript.instance.debrisPool);
       }
     }
   }
