@@ -118,14 +118,14 @@ public class GameSceneScript : MonoBehaviour
     Vector3 GetPointOnPlaneFromRay(Plane plane, Ray ray)
     {
         float distance;
-        Vector3 normal = Vector3.zero;
+        Vector3 point = Vector3.zero;
 
         if(plane.Raycast(ray, out distance))
         {
-            normal = ray.GetPoint(distance);
+            point = ray.GetPoint(distance);
         }
 
-        return normal;
+        return point;
     }
 
     void Update()
@@ -312,7 +312,7 @@ public class GameSceneScript : MonoBehaviour
 
         // Even lane indices start on the left side and drive right; odd indices start on the right
         // and drive left.
-        bool oddLane = ((index % 2) == 0);
+        bool evenLane = ((index % 2) == 0);
 
         // Lanes are centred on z = 0. With 5 lanes 2 apart the depths are -4, -2, 0, 2 and 4.
         float depth = -((numberTankLanes - 1) * laneSpacing) * 0.5f + index * laneSpacing;
@@ -322,7 +322,7 @@ public class GameSceneScript : MonoBehaviour
         //Work out how far from centre line it needs to be
         float targetCentre = FindWidthOfScreenInWorldSpaceAtPoint(bottomVP) * 0.5f + freeObject.GetComponent<BoxCollider>().size.z;
 
-        if (oddLane == true) targetCentre = -targetCentre;
+        if (evenLane == true) targetCentre = -targetCentre;
 
         //Setup parameters
         tank.Reset();
@@ -335,7 +335,7 @@ public class GameSceneScript : MonoBehaviour
         tank.maxLife = tankTravelTimeEasy * (bonusTruck ? 1 : Random.Range(0.25f, 0.75f));
 
         tank.transform.position = new Vector3(targetCentre, 0.0f, depth);
-        if (oddLane == true)
+        if (evenLane == true)
         {
             tank.transform.rotation = Quaternion.LookRotation(Vector3.right, Vector3.up);
         }
@@ -379,8 +379,7 @@ public class GameSceneScript : MonoBehaviour
             newDebris.transform.position = position;
 
             Vector3 velocity = Vector3.up * 7.0f;
-            Vector3 position2 = position;
-            newDebris.GetComponent<Rigidbody>().AddForceAtPosition(velocity, position2, ForceMode.Impulse);
+            newDebris.GetComponent<Rigidbody>().AddForceAtPosition(velocity, position, ForceMode.Impulse);
             newDebris.SetPool(tokenPool);
         }
 
@@ -413,12 +412,12 @@ public class GameSceneScript : MonoBehaviour
 
         if (freeObject == null) return;
         
-        ExplosionScript newShockwave = freeObject.GetComponent<ExplosionScript>();
+        ExplosionScript newExplosion = freeObject.GetComponent<ExplosionScript>();
 
-        newShockwave.transform.position = position;
-        newShockwave.Reset();
-        newShockwave.SetState(ExplosionScript.EState.Dying);
-        newShockwave.myPool = explosionPool;
+        newExplosion.transform.position = position;
+        newExplosion.Reset();
+        newExplosion.SetState(ExplosionScript.EState.Dying);
+        newExplosion.myPool = explosionPool;
 
 
 
@@ -485,17 +484,17 @@ public class GameSceneScript : MonoBehaviour
             // These are the distances along z from the camera to the far lane and the near lane.
             // Range grows with powerT from the near lane out to the far lane, so a release with no
             // charge still reaches the nearest lane.
-            float offset = ((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
+            float farLaneOffset = ((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
 
-            Vector3 maxDir = new Vector3(normalDir.x * offset, 0.0f, offset);
+            Vector3 toFarLane = new Vector3(normalDir.x * farLaneOffset, 0.0f, farLaneOffset);
 
-            float offset2 = -((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
+            float nearLaneOffset = -((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
 
-            Vector3 maxDir2 = new Vector3(normalDir.x * offset2, 0.0f, offset2);
+            Vector3 toNearLane = new Vector3(normalDir.x * nearLaneOffset, 0.0f, nearLaneOffset);
 
             Vector3 projectilePosition = playerGun.gunfireEffect.transform.position;
 
-            FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT));
+            FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT));
 
             playerGun.gunfireEffect.Play();
 
@@ -505,20 +504,20 @@ public class GameSceneScript : MonoBehaviour
             // z.
             if (gun == EGun.Double || gun == EGun.Triple)
             {
-                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT) + new Vector3(UnityEngine.Random.Range(-2.0f, 2.0f), 0.0f, UnityEngine.Random.Range(-2.0f, 2.0f)));
+                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT) + new Vector3(UnityEngine.Random.Range(-2.0f, 2.0f), 0.0f, UnityEngine.Random.Range(-2.0f, 2.0f)));
             }
 
             if (gun == EGun.Triple)
             {
-                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT) + new Vector3(UnityEngine.Random.Range(-2.0f, 2.0f), 0.0f, UnityEngine.Random.Range(-2.0f, 2.0f)));
+                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT) + new Vector3(UnityEngine.Random.Range(-2.0f, 2.0f), 0.0f, UnityEngine.Random.Range(-2.0f, 2.0f)));
             }
 
             // Repeater adds two slower shells at 0.8x and 0.6x speed, so all three travel
             // different arcs to the same point.
             if (gun == EGun.Repeater)
             {
-                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT), 0.8f);
-                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT), 0.6f);
+                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT), 0.8f);
+                FireProjectile(projectilePosition, cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT), 0.6f);
             }
 
             powerT = 0;
@@ -539,17 +538,17 @@ public class GameSceneScript : MonoBehaviour
 
         Vector3 normalDir = dir.normalized;
 
-        float offset = ((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
+        float farLaneOffset = ((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
 
-        Vector3 maxDir = new Vector3(normalDir.x * offset, 0.0f, offset);
+        Vector3 toFarLane = new Vector3(normalDir.x * farLaneOffset, 0.0f, farLaneOffset);
 
-        float offset2 = -((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
+        float nearLaneOffset = -((numberTankLanes - 1) * laneSpacing) * 0.5f - cameraPosition.z;
 
-        Vector3 maxDir2 = new Vector3(normalDir.x * offset2, 0.0f, offset2);
+        Vector3 toNearLane = new Vector3(normalDir.x * nearLaneOffset, 0.0f, nearLaneOffset);
 
         Vector3 gunPosition = playerGun.playerTurret.transform.position;
 
-        Vector3 target = cameraPosition + normalDir * Mathf.Max(maxDir2.magnitude, maxDir.magnitude * powerT);
+        Vector3 target = cameraPosition + normalDir * Mathf.Max(toNearLane.magnitude, toFarLane.magnitude * powerT);
         
         // The aim uses the same range formula as firing, so the turret shows the current charge
         // while the button is held.
